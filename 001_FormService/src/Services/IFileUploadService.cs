@@ -1,0 +1,11 @@
+using System.IO;
+using System.Threading.Tasks;
+using FormService.Models;
+
+namespace FormService.Services
+{
+    public interface IFileUploadService
+    {
+        Task<FileResult> SaveFile(string contentType, string contentDisposition, Stream requestBodyStream);
+    }
+}

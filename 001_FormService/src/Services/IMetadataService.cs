@@ -1,0 +1,9 @@
+using FormService.Models;
+
+namespace FormService.Services
+{
+    public interface IMetadataService
+    {
+        TusFileMetadata GetMetadata(string metadataFilePath);
+    }
+}

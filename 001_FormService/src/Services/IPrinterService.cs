@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using FormService.Models;
+
+namespace FormService.Services
+{
+    public interface IPrinterService
+    {
+        List<Printer> GetPrinters();
+    }
+}

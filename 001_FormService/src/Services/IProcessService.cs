@@ -1,0 +1,7 @@
+namespace FormService.Services
+{
+    public interface IProcessService
+    {
+        void StartProcess(string executablePath, string arguments);
+    }
+}

@@ -1,0 +1,13 @@
+namespace Pulse.Core.Rules.Entities
+{
+	/// <summary>
+	/// Never is first, so an unset interval means no repetition.
+	/// </summary>
+	public enum IntervalUnit
+	{
+		Never,
+		Daily,
+		Weekly,
+		Monthly
+	}
+}

@@ -1,0 +1,59 @@
+namespace Pulse.Core.Rules.Entities
+{
+    using System;                                                           
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// A count of time units used as a duration, for example 2 Week.
+    /// </summary>
+    public class TimeInterval
+    {
+        public int Count { get; set; } = 1;
+        public TimeUnit Unit { get; set; } = TimeUnit.Day;
+
+        public TimeInterval()
+        {
+            
+        }
+
+        public TimeInterval(TimeInterval timeInternval) : this()
+        {
+            Count = timeInternval.Count;
+            Unit = timeInternval.Unit;
+        }
+
+        /// <summary>
+        /// Weeks and months are fixed lengths here: 2 Week is 14 days and 3 Month is 90 days, not
+        /// calendar months. Year has no case, so it and any other unit give zero. Count * 7 or
+        /// Count * 30 is computed in int and can overflow for very large counts.
+        /// </summary>
+        public TimeSpan ToTimeSpan()
+        {
+            switch (Unit)
+            {
+                case TimeUnit.Second: return TimeSpan.FromSeconds(Count);
+                case TimeUnit.Minute: return TimeSpan.FromMinutes(Count);
+                case TimeUnit.Hour: return TimeSpan.FromHours(Count);
+                case TimeUnit.Day: return TimeSpan.FromDays(Count);
+                case TimeUnit.Week: return TimeSpan.FromDays(Count * 7);
+                case TimeUnit.Month: return TimeSpan.FromDays(Count * 30);
+                default: return TimeSpan.Zero;
+            }
+        }
+
+        /// <summary>
+        /// Display names per unit. This table includes Year even though ToTimeSpan turns Year into
+        /// zero.
+        /// </summary>
+        public static Dictionary<TimeUnit, string> UnitsToNames { get; }= new Dictionary<TimeUnit, string>()
+        {
+            { TimeUnit.Second, "Second" },
+            { TimeUnit.Minute, "Minute" },
+            { TimeUnit.Hour, "Hour" },
+            { TimeUnit.Day, "Day" },
+            { TimeUnit.Week, "Week" },
+            { TimeUnit.Month, "Month" },
+            { TimeUnit.Year, "Year" }
+        };
+    }
+}
