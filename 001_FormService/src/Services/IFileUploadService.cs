@@ -6,6 +6,6 @@ namespace FormService.Services
 {
     public interface IFileUploadService
     {
-        Task<FileResult> SaveFile(string contentType, string contentDisposition, Stream requestBodyStream);
+        Task<FileResult> SaveFile(string fileName, string contentType, Stream requestBodyStream);
     }
 }
