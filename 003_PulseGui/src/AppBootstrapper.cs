@@ -50,7 +50,7 @@ namespace Pulse.Gui {
 
         protected override IEnumerable<object> GetAllInstances(Type service) {
             // Returns an empty sequence when nothing is registered for the type, instead of null.
-            return this._container.GetService(typeof(IEnumerable<>).MakeGenericType(service)) as IEnumerable<object> ?? Enumerable.Empty<object>();
+            return ((IServiceProvider)this._container).GetService(typeof(IEnumerable<>).MakeGenericType(service)) as IEnumerable<object> ?? Enumerable.Empty<object>();
         }
 
         protected override IEnumerable<Assembly> SelectAssemblies() {

@@ -74,7 +74,10 @@ namespace Pulse.Core.Rules
                 new XElement("actions", Actions.Select(action => action.ToXml())));
         }
 
-        private ICondition CreateCondition(ConditionType type)
+        /// <summary>
+        /// A new condition of the type (null for an unknown one); the rule wizard adds parts with it.
+        /// </summary>
+        public ICondition CreateCondition(ConditionType type)
         {
             switch (type)
             {
@@ -88,7 +91,7 @@ namespace Pulse.Core.Rules
             }
         }
 
-        private IAction CreateAction(ActionType type)
+        public IAction CreateAction(ActionType type)
         {
             switch (type)
             {

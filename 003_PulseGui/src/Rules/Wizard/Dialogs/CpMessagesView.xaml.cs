@@ -12,6 +12,7 @@ namespace Pulse.Gui.Rules.Wizard.Dialogs
         /// </summary>
         public CpMessagesView()
         {
+            InitializeComponent();
         }
     }
 }

@@ -13,6 +13,7 @@ namespace Pulse.Gui.Rules.Wizard.Dialogs
         /// </summary>
         public RecurringTimeView()
         {
+            InitializeComponent();
         }
     }
 }

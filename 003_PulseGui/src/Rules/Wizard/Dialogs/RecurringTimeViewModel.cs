@@ -35,9 +35,9 @@ namespace Pulse.Gui.Rules.Wizard.Dialogs
             // With no stored start, defaults to now rounded up to the next whole minute.
             StartTime = Recurrence.StartTime ?? RoundUp(DateTime.Now, TimeSpan.FromMinutes(1));
             RepeatNever = Recurrence.IntervalUnit == IntervalUnit.Never;
-            RepeatDaily = Recurrence.IntervalUnit == IntervalUnit.Day;
-            RepeatWeekly = Recurrence.IntervalUnit == IntervalUnit.Week;
-            RepeatMonthly = Recurrence.IntervalUnit == IntervalUnit.Month;
+            RepeatDaily = Recurrence.IntervalUnit == IntervalUnit.Daily;
+            RepeatWeekly = Recurrence.IntervalUnit == IntervalUnit.Weekly;
+            RepeatMonthly = Recurrence.IntervalUnit == IntervalUnit.Monthly;
             // Every interval field is loaded whatever the unit, so switching the repeat option
             // keeps values the user has already entered.
             DayInterval = Recurrence.DayInterval;
@@ -66,9 +66,9 @@ namespace Pulse.Gui.Rules.Wizard.Dialogs
             Recurrence.StartTime = StartTime;
             // The last true flag wins. If none is true, IntervalUnit keeps its previous value.
             if (RepeatNever) Recurrence.IntervalUnit = IntervalUnit.Never;
-            if (RepeatDaily) Recurrence.IntervalUnit = IntervalUnit.Day;
-            if (RepeatWeekly) Recurrence.IntervalUnit = IntervalUnit.Week;
-            if (RepeatMonthly) Recurrence.IntervalUnit = IntervalUnit.Month;
+            if (RepeatDaily) Recurrence.IntervalUnit = IntervalUnit.Daily;
+            if (RepeatWeekly) Recurrence.IntervalUnit = IntervalUnit.Weekly;
+            if (RepeatMonthly) Recurrence.IntervalUnit = IntervalUnit.Monthly;
             // All intervals and days are saved regardless of the chosen unit.
             Recurrence.DayInterval = DayInterval;
             Recurrence.WeekInterval = WeekInterval;
