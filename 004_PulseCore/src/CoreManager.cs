@@ -28,10 +28,14 @@ namespace Pulse.Core
             _logger = logger;
             _database = new Database(logger);
             _ruleRepository = new XmlRuleRepository(logger);
-            _ruleRepository.Load();
+            var rulesLoaded = _ruleRepository.Load();
             _scheduler = new Scheduler(_database, logger);
             _ruleEngine = new RuleEngine(_ruleRepository.Rules, _database, _ruleRepository, logger, _scheduler);
-            _scheduler.Start(AllActions());
+            // After a failed load the rule list is empty: the stored rows wait for a start that reads the rules.
+            if (rulesLoaded)
+            {
+                _scheduler.Start(AllActions());
+            }
         }
 
         /// <summary>

@@ -77,6 +77,26 @@ namespace Pulse.Core.Tests
         }
 
         [Fact]
+        public async Task PendingMessage_OutlivesAStartWithAnUnreadableRulesXml()
+        {
+            StartWith(NewRule("Tomorrow", PoundCodeCondition(PoundCodeType.Reboot), MessageSentTomorrow()))
+                .OnReceivedEvent(null, PoundCodeEvent(PoundCodeType.Reboot));
+            var row = PendingRow();
+            row.TimeToExecute = DateTime.Now.AddMinutes(-1);
+            new Database(Logger).Update(row);
+            var rulesXml = System.IO.File.ReadAllText(RulesXmlPath);
+            System.IO.File.WriteAllText(RulesXmlPath, "<rule_repository");
+
+            new CoreManager(Logger);
+            Assert.NotNull(PendingRow());
+
+            System.IO.File.WriteAllText(RulesXmlPath, rulesXml);
+            new CoreManager(Logger);
+            Assert.Single(await WaitForForwardingFiles(1, 5000));
+            Assert.Null(PendingRow());
+        }
+
+        [Fact]
         public void PendingMessage_IsCancelledWithItsDeletedRuleOrRemovedAction_AndKeptForAnEditedOne()
         {
             var edited = NewRule("Edited", PoundCodeCondition(PoundCodeType.Reboot), MessageSentTomorrow());

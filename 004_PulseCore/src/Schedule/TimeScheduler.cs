@@ -5,13 +5,14 @@ namespace Pulse.Core.Schedule
     public class TimeScheduler
     {
         /// <summary>
-        /// Now itself when it lies in today's window (After inclusive, Before exclusive) on an
-        /// allowed day; else the start of the next such window; null when no day is allowed.
+        /// Now itself when it lies in a window (After inclusive, Before exclusive) that began on an
+        /// allowed day; else the start of the next such window; null when no day is allowed. A
+        /// window whose Before is earlier than its After ends on the next day.
         /// </summary>
         public DateTime? ScheduleTime(ScheduleInfo scheduleInfo)
         {
             var now = scheduleInfo.Now;
-            for (var days = 0; days <= 7; days++)
+            for (var days = -1; days <= 7; days++)
             {
                 var day = now.Date.AddDays(days);
                 if (!scheduleInfo.DaysOfWeek.Contains(day.DayOfWeek))
@@ -21,6 +22,10 @@ namespace Pulse.Core.Schedule
 
                 var start = day + scheduleInfo.After.TimeOfDay;
                 var end = day + scheduleInfo.Before.TimeOfDay;
+                if (end < start)
+                {
+                    end = end.AddDays(1);
+                }
                 if (start <= now && now < end)
                 {
                     return now;
