@@ -5,8 +5,5 @@ namespace Pulse.Gui {
     /// The application; its resources create the AppBootstrapper, which shows the shell at startup.
     /// </summary>
     public partial class App : Application {
-        public App() {
-            InitializeComponent();
-        }
     }
 }

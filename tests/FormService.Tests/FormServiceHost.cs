@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
+using FormService.Services;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.TestHost;
 using Microsoft.Extensions.Configuration;
@@ -27,9 +28,9 @@ namespace FormService.Tests
         {
             var stubs = FindStubs();
             Directory.CreateDirectory(UploadFolder);
-            File.CreateSymbolicLink(Path.Combine(RunFolder, @"C:\CAREpoint\CPConfig.xml"), Path.Combine(stubs, "host", "CPConfig.xml"));
-            File.CreateSymbolicLink(Path.Combine(RunFolder, @"C:\CAREpoint\Form\"), Path.Combine(stubs, "host", "Form"));
-            File.CreateSymbolicLink(Path.Combine(RunFolder, @"C:\Program Files (x86)\BraneZa\Forms\Viewer\FormViewer.exe"), Path.Combine(stubs, "FormViewer"));
+            File.CreateSymbolicLink(Path.Combine(RunFolder, PrinterService.CP_CONFIG_XML_PATH), Path.Combine(stubs, "host", "CPConfig.xml"));
+            File.CreateSymbolicLink(Path.Combine(RunFolder, FormTemplateService.CP_TEMPLATE_DIRECTORY), Path.Combine(stubs, "host", "Form"));
+            File.CreateSymbolicLink(Path.Combine(RunFolder, FormViewerService.FORM_VIEWER_PATH), Path.Combine(stubs, "FormViewer"));
             Directory.SetCurrentDirectory(RunFolder);
 
             _server = new TestServer(new WebHostBuilder()

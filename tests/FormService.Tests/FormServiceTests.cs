@@ -3,6 +3,7 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
+using FormService.Services;
 using Xunit;
 
 namespace FormService.Tests
@@ -33,7 +34,7 @@ namespace FormService.Tests
         [Fact]
         public async Task TemplateDownload_AnswersTheLatestRevisionsFile()
         {
-            var expected = File.ReadAllText(@"C:\CAREpoint\Form\/admission_r2.gdt");
+            var expected = File.ReadAllText(FormTemplateService.CP_TEMPLATE_DIRECTORY + "/admission_r2.gdt");
 
             Assert.Equal(expected, await Client.GetStringAsync($"/api/templates/{{{AdmissionGuid}}}"));
             Assert.Equal(expected, await Client.GetStringAsync($"/api/templates/{AdmissionGuid}?revision=2"));

@@ -22,8 +22,6 @@ namespace Pulse.Core.Tests
 
         protected Logger Logger { get; } = new Logger();
 
-        protected string ForwardingFolder => Path.Combine(_home, "data", "GD", "e-Net", "Messenger", "Forwarding");
-
         protected PulseHome()
         {
             Environment.SetEnvironmentVariable("HOME", _home);
@@ -36,8 +34,9 @@ namespace Pulse.Core.Tests
 
         protected string RulesXmlPath => Path.Combine(_home, "config", "Pulse", "Rules.xml");
 
+        // The message action's files, wherever below the local application data folder it drops them.
         protected string[] ForwardingFiles() =>
-            Directory.Exists(ForwardingFolder) ? Directory.GetFiles(ForwardingFolder).OrderBy(f => f).ToArray() : new string[0];
+            Directory.GetFiles(Path.Combine(_home, "data"), "forwarding_info_*.xml", SearchOption.AllDirectories).OrderBy(f => f).ToArray();
 
         protected async Task<string[]> WaitForForwardingFiles(int count, int milliseconds)
         {
