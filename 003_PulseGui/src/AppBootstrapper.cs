@@ -32,9 +32,10 @@ namespace Pulse.Gui {
 
 
             this._container.Register<IWindowManager, WindowManager>();
-            this._container.Register<IEventAggregator, EventAggregator>();
-            // These are singletons so the shell and the rules screen share one core and one
-            // logger, and log entries build up in a single log view.
+            this._container.RegisterSingleton<IEventAggregator, EventAggregator>();
+            // These are singletons so every view model shares one event aggregator, the shell and
+            // the rules screen share one core and one logger, and log entries build up in a single
+            // log view.
             this._container.RegisterSingleton<CoreManager>();
             this._container.RegisterSingleton<LogViewModel>();
             this._container.RegisterSingleton<Logger>();
