@@ -42,6 +42,16 @@ namespace Pulse.Core.Tests
         }
 
         [Fact]
+        public void CopyOfARuleBeingEdited_KeepsWhichMessagesCanBeCleared()
+        {
+            var rule = NewRule("Line card", CpMessageCondition(CpMessageType.LocalLineCardFailed), NewMessage("set"));
+
+            var copy = (Rules.Conditions.CpMessageTypeCondition)new Rules.Rule(rule, Logger).Conditions.Single();
+
+            Assert.True(copy.CpMessages.Single().CanBeCleared);
+        }
+
+        [Fact]
         public void StopProcessingRule_RunsItsOwnActionsAndKeepsLaterRulesFromRunning()
         {
             var disabled = NewRule("Disabled", PoundCodeCondition(PoundCodeType.Reboot), NewMessage("disabled"));
@@ -58,14 +68,16 @@ namespace Pulse.Core.Tests
             Assert.Equal("first", subject);
         }
 
-        [Fact]
-        public void FrequencyCondition_FiresWhenItsCountOfStoredEventsIsReached()
+        [Theory]
+        [InlineData(TimeUnit.Hour)]
+        [InlineData(TimeUnit.Year)]
+        public void FrequencyCondition_FiresWhenItsCountOfStoredEventsIsReached(TimeUnit unit)
         {
             var rule = NewRule("Three reboots", PoundCodeCondition(PoundCodeType.Reboot), NewMessage("rebooted"));
             rule.Conditions.Add(new Rules.Conditions.EventFrequencyCondition
             {
                 EventCount = 3,
-                TimeInterval = new TimeInterval { Count = 1, Unit = TimeUnit.Hour }
+                TimeInterval = new TimeInterval { Count = 1, Unit = unit }
             });
             var coreManager = StartWith(rule);
 

@@ -73,13 +73,13 @@ namespace Pulse.Core.Rules.Conditions
                     return false;
                 }
                 var cpMessageCondition = AssociatedCondition as CpMessageTypeCondition;
-                var eventCount = Database.GetEventCount(cpMessageCondition.CpMessages, beginTime, out DateTime? firstEventTime);
+                var eventCount = Database.GetEventCount(cpMessageCondition.CpMessages, beginTime, out DateTime? latestEventTime);
                 if (eventCount >= EventCount)
                 {
-                    // Moving the window start one second past the first counted event means that
-                    // event is not counted again on the next check. If no first time is returned,
-                    // the window reverts to the plain interval.
-                    LastTriggeredTime = firstEventTime?.Add(TimeSpan.FromSeconds(1));
+                    // Moving the window start one second past the latest counted event means none of
+                    // the counted events is counted again on the next check. If no latest time is
+                    // returned, the window reverts to the plain interval.
+                    LastTriggeredTime = latestEventTime?.Add(TimeSpan.FromSeconds(1));
                     // Saves the whole rule set so the new LastTriggeredTime survives a restart.
                     RuleRepository.Save();
                     return true;
@@ -88,10 +88,10 @@ namespace Pulse.Core.Rules.Conditions
             else if (AssociatedCondition.Type == ConditionType.PoundCode && anEvent.EventType == EventType.PoundCode)
             {
                 var poundCodeCondition = AssociatedCondition as PoundCodeCondition;
-                var eventCount = Database.GetEventCount(poundCodeCondition.PoundCodes, beginTime, out DateTime? firstEventTime);
+                var eventCount = Database.GetEventCount(poundCodeCondition.PoundCodes, beginTime, out DateTime? latestEventTime);
                 if (eventCount >= EventCount)
                 {
-                    LastTriggeredTime = firstEventTime?.Add(TimeSpan.FromSeconds(1));
+                    LastTriggeredTime = latestEventTime?.Add(TimeSpan.FromSeconds(1));
                     RuleRepository.Save();
                     return true;
                 }

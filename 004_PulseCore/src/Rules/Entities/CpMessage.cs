@@ -819,8 +819,7 @@ namespace Pulse.Core.Rules.Entities
         }
 
         /// <summary>
-        /// Copy constructor. It copies every field except CanBeCleared, which stays false in the
-        /// copy whatever the source held.
+        /// Copy constructor. It copies every field.
         /// </summary>
         public CpMessage(CpMessage cpMessage) : this()
         {
@@ -828,6 +827,7 @@ namespace Pulse.Core.Rules.Entities
             DisplayName = cpMessage.DisplayName;
             Code = cpMessage.Code;
             Text = cpMessage.Text;
+            CanBeCleared = cpMessage.CanBeCleared;
         }
         
         /// <summary>

@@ -23,9 +23,9 @@ namespace Pulse.Core.Rules.Entities
         }
 
         /// <summary>
-        /// Weeks and months are fixed lengths here: 2 Week is 14 days and 3 Month is 90 days, not
-        /// calendar months. Year has no case, so it and any other unit give zero. Count * 7 or
-        /// Count * 30 is computed in int and can overflow for very large counts.
+        /// Weeks, months and years are fixed lengths here: 2 Week is 14 days, 3 Month is 90 days and
+        /// 1 Year is 365 days, not calendar months or years. Any other unit gives zero. Count * 7,
+        /// Count * 30 or Count * 365 is computed in int and can overflow for very large counts.
         /// </summary>
         public TimeSpan ToTimeSpan()
         {
@@ -37,13 +37,13 @@ namespace Pulse.Core.Rules.Entities
                 case TimeUnit.Day: return TimeSpan.FromDays(Count);
                 case TimeUnit.Week: return TimeSpan.FromDays(Count * 7);
                 case TimeUnit.Month: return TimeSpan.FromDays(Count * 30);
+                case TimeUnit.Year: return TimeSpan.FromDays(Count * 365);
                 default: return TimeSpan.Zero;
             }
         }
 
         /// <summary>
-        /// Display names per unit. This table includes Year even though ToTimeSpan turns Year into
-        /// zero.
+        /// Display names per unit.
         /// </summary>
         public static Dictionary<TimeUnit, string> UnitsToNames { get; }= new Dictionary<TimeUnit, string>()
         {
