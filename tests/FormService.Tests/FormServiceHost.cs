@@ -11,7 +11,8 @@ namespace FormService.Tests
 {
     /// <summary>
     /// Runs the real Startup in a temporary working directory that holds the host stand-ins of
-    /// stubs/ under the code's own paths, as stubs/run-formservice lays them out.
+    /// stubs/ under the code's own paths, as stubs/run-formservice lays them out. Upload:Folder is
+    /// set without a trailing separator.
     /// </summary>
     public abstract class FormServiceHost : IDisposable
     {
@@ -34,7 +35,7 @@ namespace FormService.Tests
             Directory.SetCurrentDirectory(RunFolder);
 
             _server = new TestServer(new WebHostBuilder()
-                .ConfigureAppConfiguration(config => config.AddInMemoryCollection(new Dictionary<string, string> { ["Upload:Folder"] = UploadFolder }))
+                .ConfigureAppConfiguration(config => config.AddInMemoryCollection(new Dictionary<string, string> { ["Upload:Folder"] = Path.Combine(RunFolder, "upload") }))
                 .UseStartup<Startup>());
             Client = _server.CreateClient();
         }

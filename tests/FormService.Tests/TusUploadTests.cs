@@ -55,12 +55,14 @@ namespace FormService.Tests
             Assert.All(new[] { ".metadata", ".uploadlength", ".expiration" }, suffix => Assert.False(File.Exists(UploadFolder + fileId + suffix)));
         }
 
-        [Fact]
-        public async Task FormWithPrinterId_IsRestoredAndPrintedAndItsSideFilesAreGone()
+        [Theory]
+        [InlineData("2")]
+        [InlineData("2,5")]
+        public async Task FormWithPrinterIds_IsRestoredAndPrintedAndItsSideFilesAreGone(string gdPrinterIds)
         {
-            var fileId = await UploadWithTus("admission.gdf", "2");
+            var fileId = await UploadWithTus("admission.gdf", gdPrinterIds);
 
-            Assert.Equal($"path={UploadFolder}admission.gdf action=print gd_printer_ids=2 delete_file=true", await ReadFormViewerLog());
+            Assert.Equal($"path={UploadFolder}admission.gdf action=print gd_printer_ids={gdPrinterIds} delete_file=true", await ReadFormViewerLog());
             Assert.Equal("<FormData />", File.ReadAllText(UploadFolder + "admission.gdf"));
             Assert.False(File.Exists(UploadFolder + fileId));
             AssertSideFilesGone(fileId);

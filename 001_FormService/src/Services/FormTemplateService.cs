@@ -31,7 +31,16 @@ namespace FormService.Services
                 var filePaths = _fileService.GetFilePaths(CP_TEMPLATE_DIRECTORY, "*.gdt");
                 foreach (var filePath in filePaths)
                 {
-                    var template = FilePathToFormTemplate(filePath);
+                    FormTemplate template;
+                    try
+                    {
+                        template = FilePathToFormTemplate(filePath);
+                    }
+                    catch (Exception ex)
+                    {
+                        _logger.Error(ex, $"Error getting form template from file ({filePath})!");
+                        continue;
+                    }
                     if (template != null)
                     {
                         templates.Add(template);

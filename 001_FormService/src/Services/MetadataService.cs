@@ -71,9 +71,12 @@ namespace FormService.Services
 
             try
             {
-                if (int.TryParse(Encoding.UTF8.GetString(Convert.FromBase64String(base64GdPrinterIds)), out var id))
+                foreach (var value in Encoding.UTF8.GetString(Convert.FromBase64String(base64GdPrinterIds)).Split(','))
                 {
-                    gdPrinterIds.Add(id);
+                    if (int.TryParse(value, out var id))
+                    {
+                        gdPrinterIds.Add(id);
+                    }
                 }
             }
             catch (Exception ex)

@@ -53,7 +53,7 @@ namespace FormService.Services
                 return null;
             }
 
-            var targetFilePath = $"{GetUploadFolder()}{formFileName}";
+            var targetFilePath = Path.Combine(GetUploadFolder(), formFileName);
             if (_fileService.Rename(fileIdPath, targetFilePath))
             {
                 return targetFilePath;
@@ -75,6 +75,7 @@ namespace FormService.Services
 
         private void DeleteUploadedFiles(string fileIdPath)
         {
+            _fileService.Delete(fileIdPath);
             _fileService.Delete($"{fileIdPath}.metadata");
             _fileService.Delete($"{fileIdPath}.expiration");
 			_fileService.Delete($"{fileIdPath}.uploadlength");
