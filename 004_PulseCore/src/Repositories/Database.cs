@@ -60,7 +60,7 @@ namespace Pulse.Core.Repositories
             // This should always be run in case a component of the application fails to run.
             this.CreateTables();
 
-            // This should be run right after the CreateTableMethod() to ensure all tables exist before trying to update them if necessary.
+            // This should be run right after CreateTables() to ensure all tables exist before trying to update them if necessary.
             this.UpdateDatabase();
 
             // This should be run after all tables have been modified as per the possible UpdateDatabase() method call.
@@ -107,12 +107,12 @@ namespace Pulse.Core.Repositories
         /// </summary>
         private string GetSqliteVersion()
         {
-            string sqliteVersion = "SELECT SQLITE_VERSION()";
+            string sqlText = "SELECT SQLITE_VERSION()";
             string version = "";
 
-            if (_sqliteDatabase.ExecuteScalar(sqliteVersion, null, out object versionString))
+            if (_sqliteDatabase.ExecuteScalar(sqlText, null, out object result))
             {
-                version = Convert.ToString(versionString);
+                version = Convert.ToString(result);
             }
 
             _logger.LogToFile($"SQLite version : {version}", LogLevel.Info);
@@ -122,7 +122,7 @@ namespace Pulse.Core.Repositories
         /// <summary>
         /// Returns the user_version value from the database.
         /// user_version is part of the database file and never
-        /// written unless explicitly called by SetDatabaseVersion().
+        /// written unless explicitly called by SetUserVersion().
         /// </summary>
         /// <returns></returns>
         private int GetUserVersion()

@@ -20,7 +20,7 @@ namespace Pulse.Core.Repositories
         /// <summary>
         /// The latest file format version.
         /// This version format allows future versions of the application that may
-        /// need updates to the command file definitions, for new features.
+        /// need updates to the rules file definitions, for new features.
         /// The version number is contained in the file and hence stays with the file
         /// instead of file versions for code that may or may not change.
         /// </summary>
@@ -42,7 +42,7 @@ namespace Pulse.Core.Repositories
         public List<Rule> Rules { get; set; } = new List<Rule>();
 
         /// <summary>
-        /// Load the commands from the XML file.
+        /// Load the rules from the XML file.
         /// </summary>
         /// <returns></returns>
         public bool Load()
@@ -84,7 +84,7 @@ namespace Pulse.Core.Repositories
         }
 
         /// <summary>
-        /// Save the commands to the XML file.
+        /// Save the rules to the XML file.
         /// </summary>
         /// <returns></returns>
         public bool Save()

@@ -116,10 +116,10 @@ namespace Pulse.Core.Rules.Actions
             // The millisecond timestamp keeps names ordered and mostly distinct. GetUniquePath is
             // still needed because two messages can land in the same millisecond.
             var dateString = DateTime.Now.ToString("yyyy_MM_dd__HH_mm_ss__fff");
-            var ForwardingInfoFileName = "forwarding_info_" + dateString + ".xml";
+            var forwardingInfoFileName = "forwarding_info_" + dateString + ".xml";
             
             // When no unique path is found, nothing is written and nothing is logged.
-            if (Paths.GetUniquePath(Path.Combine(Paths.GetGdDataDirectory(), "e-Net", "Messenger", "Forwarding", ForwardingInfoFileName), out var forwardingInfoFileNameWithPath))
+            if (Paths.GetUniquePath(Path.Combine(Paths.GetGdDataDirectory(), "e-Net", "Messenger", "Forwarding", forwardingInfoFileName), out var forwardingInfoFileNameWithPath))
             {
                 SaveXmlDocument(xdoc, forwardingInfoFileNameWithPath);
             }
@@ -131,20 +131,19 @@ namespace Pulse.Core.Rules.Actions
         /// </summary>
         public string ReplaceFieldPlaceholders(string text, TriggerInfo triggerInfo)
         {
-            // Event fields.
-            var e = triggerInfo?.TriggerEvent;
+            var triggerEvent = triggerInfo?.TriggerEvent;
 
-            if (e == null)
+            if (triggerEvent == null)
             {
                 return text;
             }
 
-            text = text.Replace("%NAME%", e.DisplayName);
-            text = text.Replace("%DESCRIPTION%", e.Description);
-            text = text.Replace("%ERROR_CODE%", e.ErrorCode);
+            text = text.Replace("%NAME%", triggerEvent.DisplayName);
+            text = text.Replace("%DESCRIPTION%", triggerEvent.Description);
+            text = text.Replace("%ERROR_CODE%", triggerEvent.ErrorCode);
             // The time is written like "Mon, Jan 05, 2015 02:30:00 PM", with day and month names
             // from the current culture.
-            text = text.Replace("%TIME%", e.Time.ToString("ddd, MMM dd, yyyy hh:mm:ss tt"));
+            text = text.Replace("%TIME%", triggerEvent.Time.ToString("ddd, MMM dd, yyyy hh:mm:ss tt"));
 
             return text;
         }
@@ -159,11 +158,11 @@ namespace Pulse.Core.Rules.Actions
             {
                 if (document != null)
                 {
-                    var projectDirectory = Path.GetDirectoryName(path);
+                    var directory = Path.GetDirectoryName(path);
 
-                    if (projectDirectory != null && !Directory.Exists(projectDirectory))
+                    if (directory != null && !Directory.Exists(directory))
                     {
-                        Directory.CreateDirectory(projectDirectory);
+                        Directory.CreateDirectory(directory);
                     }
 
                     document.Save(path);

@@ -45,7 +45,7 @@ namespace Pulse.Core.Rules.Conditions
 
             var poundCodeEvent = anEvent as PoundCodeEvent;
             // With an empty list, every pound-code event fails the condition.
-            return PoundCodes.Any(cpMessage => cpMessage.Type == poundCodeEvent.PoundCode.Type);
+            return PoundCodes.Any(poundCode => poundCode.Type == poundCodeEvent.PoundCode.Type);
         }
 
         /// <summary>

@@ -16,10 +16,10 @@ namespace Pulse.Core.Rules.Entities
             
         }
 
-        public TimeInterval(TimeInterval timeInternval) : this()
+        public TimeInterval(TimeInterval timeInterval) : this()
         {
-            Count = timeInternval.Count;
-            Unit = timeInternval.Unit;
+            Count = timeInterval.Count;
+            Unit = timeInterval.Unit;
         }
 
         /// <summary>
