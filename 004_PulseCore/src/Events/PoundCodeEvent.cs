@@ -24,13 +24,11 @@ namespace Pulse.Core.Events
 			if (poundCode == null)
 				return null;
 
-			var poundCodeEvent = new PoundCodeEvent
+			return new PoundCodeEvent
 			{
 				EventType = EventType.PoundCode,
 				PoundCode = poundCode,
 			};
-
-			return poundCodeEvent;
 		}
 
 		/// <summary>
@@ -57,14 +55,12 @@ namespace Pulse.Core.Events
 		/// </summary>
 		public override Dictionary<string, object> GetInsertSqlParameters()
 		{
-			var parameters = new Dictionary<string, object>
+			return new Dictionary<string, object>
 			{
 				{"pound_code_id", (int)PoundCode.Type},
 				{"pound_code_name", PoundCode.Type.ToString()},
 				{"time", Time},
 			};
-
-			return parameters;
 		}
 	}
 }

@@ -9,8 +9,7 @@ namespace Pulse.Core.Extensions
         public static string GetStringAttribute(this XElement element, string attributeName, string defaultValue = "")
         {
             // Casting a missing attribute to string gives null, which selects the default.
-            string value = (string) element.Attribute(attributeName);
-            return value ?? defaultValue;
+            return (string) element.Attribute(attributeName) ?? defaultValue;
         }
 
         public static int GetIntAttribute(this XElement element, string attributeName, int defaultValue = 0)

@@ -407,8 +407,7 @@ namespace Pulse.Core.Repositories
             {
                 foreach (Dictionary<string, object> row in rows)
                 {
-                    ScheduledAction scheduledAction = this.RowToScheduledAction(row);
-                    scheduledActions.Add(scheduledAction);
+                    scheduledActions.Add(this.RowToScheduledAction(row));
                 }
             }
 

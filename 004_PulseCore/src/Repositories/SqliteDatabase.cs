@@ -62,8 +62,7 @@ namespace Pulse.Core.Repositories
 
                             while (reader.Read())
                             {
-                                Dictionary<string, object> row = this.ReaderToDictionary(reader);
-                                rows.Add(row);
+                                rows.Add(this.ReaderToDictionary(reader));
                             }
                             return true;
                         }
@@ -121,8 +120,7 @@ namespace Pulse.Core.Repositories
         {
             // The affected count is discarded. Success means only that the statement ran, even if
             // no rows matched.
-            int affected = 0;
-            return this.ExecuteNonQuery(sqlText, parameters, out affected);
+            return this.ExecuteNonQuery(sqlText, parameters, out _);
         }
 
         /// <summary>

@@ -150,7 +150,7 @@ namespace Pulse.Core.Repositories
                     return document;
                 }
             }
-            catch (Exception e) when (e is ArgumentException || e is XmlException || e is Exception)
+            catch (Exception e)
             {
                 _logger.LogException(e, "Error loading rules.", LogTarget.FileAndDisplay);
             }

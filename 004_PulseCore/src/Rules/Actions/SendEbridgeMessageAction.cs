@@ -189,9 +189,7 @@ namespace Pulse.Core.Rules.Actions
 
         public override XElement ToXml()
         {
-            var actionElement = base.ToXml();
-            actionElement = Message.ToXml(actionElement);
-            return actionElement;
+            return Message.ToXml(base.ToXml());
         }
     }
 }

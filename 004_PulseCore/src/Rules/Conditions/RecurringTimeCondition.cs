@@ -41,9 +41,7 @@ namespace Pulse.Core.Rules.Conditions
 
             // The pattern writes its attributes onto the condition element and returns the element
             // to use.
-            element = Recurrence.ToXml(element);
-
-            return element;
+            return Recurrence.ToXml(element);
         }
     }
 }

@@ -836,8 +836,7 @@ namespace Pulse.Core.Rules.Entities
         /// </summary>
         public static CpMessage FromType(CpMessageType type)
         {
-            var message = All.FirstOrDefault(cpm => cpm.Type == type);
-            return message;
+            return All.FirstOrDefault(cpm => cpm.Type == type);
         }
 
         /// <summary>
@@ -863,8 +862,7 @@ namespace Pulse.Core.Rules.Entities
         /// </summary>
         public XElement ToXml()
         {
-            var cpMessageElement = new XElement("cp_message", Type.ToString());
-            return cpMessageElement;
+            return new XElement("cp_message", Type.ToString());
         }
     }
 }
