@@ -34,12 +34,12 @@ namespace Pulse.Gui.Rules.Components.Actions
 
         private string GetText(bool buttonize = false)
         {
-            var tmp = MessageToText();
+            var messageText = MessageToText();
             if (buttonize)
             {
-                tmp = "{" + tmp + "|" + ButtonType.EbridgeMessage + "}";
+                messageText = "{" + messageText + "|" + ButtonType.EbridgeMessage + "}";
             }
-            return string.Format("send e-Bridge {0}", tmp);
+            return string.Format("send e-Bridge {0}", messageText);
         }
 
         private string MessageToText()
@@ -51,12 +51,12 @@ namespace Pulse.Gui.Rules.Components.Actions
                 return "MESSAGE";
             }
 
-            var tmpSubject = "";
+            var subjectText = "";
             if (!string.IsNullOrEmpty(_action.Message.Subject))
             {
-                tmpSubject = string.Format(", with subject {0}", _action.Message.Subject);
+                subjectText = string.Format(", with subject {0}", _action.Message.Subject);
             }
-            return string.Format("MESSAGE to {0}{1}", _action.Message.Destinations, tmpSubject);
+            return string.Format("MESSAGE to {0}{1}", _action.Message.Destinations, subjectText);
         }
 
         public bool HandleButtonClick(ButtonType buttonType)

@@ -39,12 +39,12 @@ namespace Pulse.Gui.Rules.Components.Conditions
         /// </summary>
         private string GetText(bool buttonize = false)
         {
-            var tmp = CpMessagesToText();
+            var cpMessagesText = CpMessagesToText();
             if (buttonize)
             {
-                tmp = "{" + tmp + "|" + ButtonType.CpMessage + "}";
+                cpMessagesText = "{" + cpMessagesText + "|" + ButtonType.CpMessage + "}";
             }
-            return String.Format("{0} message has occured", tmp);
+            return String.Format("{0} message has occured", cpMessagesText);
         }
 
         private string CpMessagesToText()
@@ -55,13 +55,13 @@ namespace Pulse.Gui.Rules.Components.Conditions
                 return "CAREPOINT MESSAGE";
             }
 
-            var tmp = _condition.CpMessages[0].DisplayName;
+            var cpMessagesText = _condition.CpMessages[0].DisplayName;
             for (int i = 1; i < _condition.CpMessages.Count; i++)
             {
-                tmp += " or ";
-                tmp += _condition.CpMessages[i].DisplayName;
+                cpMessagesText += " or ";
+                cpMessagesText += _condition.CpMessages[i].DisplayName;
             }
-            return tmp;
+            return cpMessagesText;
         }
 
         public bool HandleButtonClick(ButtonType buttonType)

@@ -36,43 +36,43 @@ namespace Pulse.Gui.Rules.Components.Conditions
 
         private string GetText(bool buttonize = false)
         {
-            var tmpNumber = GetNumberText();
-            var tmpTimePeriod = GetTimePeriodText();
+            var numberText = GetNumberText();
+            var timePeriodText = GetTimePeriodText();
             // The plural is chosen from EventCount itself, so an unset count of 0 shows "NUMBER
             // times".
-            var s = _condition.EventCount == 1 ? "" : "s";
+            var plural = _condition.EventCount == 1 ? "" : "s";
 
             if (buttonize)
             {
-                tmpNumber = "{" + tmpNumber + "|" + ButtonType.Number + "}";
-                tmpTimePeriod = "{" + tmpTimePeriod + "|" + ButtonType.TimePeriod + "}";
+                numberText = "{" + numberText + "|" + ButtonType.Number + "}";
+                timePeriodText = "{" + timePeriodText + "|" + ButtonType.TimePeriod + "}";
             }
 
-            return String.Format("event occured {0} time{1} within {2}", tmpNumber, s, tmpTimePeriod);
+            return String.Format("event occured {0} time{1} within {2}", numberText, plural, timePeriodText);
         }
 
         private string GetNumberText()
         {
-            var tmpNumber = "NUMBER";
+            var numberText = "NUMBER";
             // A count of zero or less shows the placeholder word, since no event count below one
             // is shown as a number.
             if (_condition.EventCount > 0)
             {
-                tmpNumber = _condition.EventCount.ToString();
+                numberText = _condition.EventCount.ToString();
             }
-            return tmpNumber;
+            return numberText;
         }
 
         private string GetTimePeriodText()
         {
-            var tmpTimePeriod = "TIME PERIOD";
+            var timePeriodText = "TIME PERIOD";
             if (_condition.TimeInterval.Count > 0)
             {
                 // Example: Count 3 with Unit Minute gives "3 MINUTES"; Count 1 gives "1 MINUTE".
-                var s = _condition.TimeInterval.Count == 1 ? "" : "S";
-                tmpTimePeriod = String.Format("{0} {1}{2}", _condition.TimeInterval.Count, _condition.TimeInterval.Unit.ToString().ToUpper(), s);
+                var plural = _condition.TimeInterval.Count == 1 ? "" : "S";
+                timePeriodText = String.Format("{0} {1}{2}", _condition.TimeInterval.Count, _condition.TimeInterval.Unit.ToString().ToUpper(), plural);
             }
-            return tmpTimePeriod;
+            return timePeriodText;
         }
 
         /// <summary>

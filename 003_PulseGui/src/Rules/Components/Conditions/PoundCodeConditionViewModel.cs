@@ -36,33 +36,33 @@ namespace Pulse.Gui.Rules.Components.Conditions
 
         private string GetText(bool buttonize = false)
         {
-            var tmp = PoundCodesToText();
+            var poundCodesText = PoundCodesToText();
             if (buttonize)
             {
-                tmp = "{" + tmp + "|" + ButtonType.PoundCode + "}";
+                poundCodesText = "{" + poundCodesText + "|" + ButtonType.PoundCode + "}";
             }
 
-            return String.Format("{0} was entered", tmp);
+            return String.Format("{0} was entered", poundCodesText);
         }
 
         public string PoundCodesToText()
         {
-            var tmp = "#CODE";
+            var poundCodesText = "#CODE";
             // The first code replaces the placeholder; every later code is appended after " or ",
             // e.g. "#1 or #2".
             for (int i = 0; i < _condition.PoundCodes.Count; i++)
             {
                 if (i == 0)
                 {
-                    tmp = _condition.PoundCodes[i].DisplayName;
+                    poundCodesText = _condition.PoundCodes[i].DisplayName;
                 }
                 else
                 {
-                    tmp += " or ";
-                    tmp += _condition.PoundCodes[i].DisplayName;
+                    poundCodesText += " or ";
+                    poundCodesText += _condition.PoundCodes[i].DisplayName;
                 }
             }
-            return tmp;
+            return poundCodesText;
         }
 
         /// <summary>
@@ -72,9 +72,9 @@ namespace Pulse.Gui.Rules.Components.Conditions
         public bool HandleButtonClick(ButtonType buttonType)
         {
             var viewModel = new PoundCodesViewModel(_condition.PoundCodes);
-            if (IoC.Get<Caliburn.Micro.IWindowManager>().ShowDialog(viewModel) ?? false)
+            if (IoC.Get<IWindowManager>().ShowDialog(viewModel) ?? false)
             {
-                _condition.PoundCodes = viewModel.CheckedRows;
+                _condition.PoundCodes = viewModel.CheckedPoundCodes;
                 return true;
             }
             return false;

@@ -35,12 +35,12 @@ namespace Pulse.Gui.Rules.Components.Conditions
 
         private string GetText(bool buttonize = false)
         {
-            var tmp = RecurrencePatternToText();
+            var recurrenceText = RecurrencePatternToText();
             if (buttonize)
             {
-                tmp = "{" + tmp + "|" + ButtonType.RecurringTime + "}";
+                recurrenceText = "{" + recurrenceText + "|" + ButtonType.RecurringTime + "}";
             }
-            return string.Format("time is {0}", tmp);
+            return string.Format("time is {0}", recurrenceText);
         }
 
         public bool HandleButtonClick(ButtonType buttonType)
@@ -84,62 +84,62 @@ namespace Pulse.Gui.Rules.Components.Conditions
 
         private string GetDailyString()
         {
-            var tmpEvery = "every DAY";
+            var everyText = "every DAY";
             // An interval of 1 or less reads "every DAY"; only values above 1 are spelled out as a
             // number.
             if (_condition.Recurrence.DayInterval > 1)
             {
-                tmpEvery = string.Format("every {0} DAYS", _condition.Recurrence.DayInterval);
+                everyText = string.Format("every {0} DAYS", _condition.Recurrence.DayInterval);
             }
 
-            var tmpAt = _condition.Recurrence.StartTime.Value.ToString("hh:mm:ss tt");
-            return string.Format("{0}, {1}", tmpAt, tmpEvery);
+            var atText = _condition.Recurrence.StartTime.Value.ToString("hh:mm:ss tt");
+            return string.Format("{0}, {1}", atText, everyText);
         }
 
         private string GetWeeklyString()
         {
-            var tmpEvery = "every WEEK";
+            var everyText = "every WEEK";
             if (_condition.Recurrence.WeekInterval > 1)
             {
-                tmpEvery = string.Format("every {0} WEEKS", _condition.Recurrence.WeekInterval);
+                everyText = string.Format("every {0} WEEKS", _condition.Recurrence.WeekInterval);
             }
 
-            var tmpOn = "";
+            var onText = "";
             // Days are joined in list order, e.g. Monday, Wednesday, Friday gives "on Monday,
             // Wednesday and Friday". With no days the text ends in a trailing space.
             for (int i = 0; i < _condition.Recurrence.DaysOfWeek.Count; i++)
             {
                 if (i == 0)
                 {
-                    tmpOn += "on ";
+                    onText += "on ";
                 }
                 else if (i == _condition.Recurrence.DaysOfWeek.Count - 1)
                 {
-                    tmpOn += " and ";
+                    onText += " and ";
                 }
                 else
                 {
-                    tmpOn += ", ";
+                    onText += ", ";
                 }
                 var dayOfWeek = _condition.Recurrence.DaysOfWeek[i];
-                tmpOn += dayOfWeek.ToString();
+                onText += dayOfWeek.ToString();
             }
 
-            var tmpAt = _condition.Recurrence.StartTime.Value.ToString("hh:mm:ss tt");
-            return string.Format("{0}, {1} {2}", tmpAt, tmpEvery, tmpOn);
+            var atText = _condition.Recurrence.StartTime.Value.ToString("hh:mm:ss tt");
+            return string.Format("{0}, {1} {2}", atText, everyText, onText);
         }
 
         private string GetMonthlyString()
         {
-            var tmpEvery = "every MONTH";
+            var everyText = "every MONTH";
             if (_condition.Recurrence.MonthInterval > 1)
             {
-                tmpEvery = string.Format("every {0} MONTHS", _condition.Recurrence.MonthInterval);
+                everyText = string.Format("every {0} MONTHS", _condition.Recurrence.MonthInterval);
             }
 
-            var tmpAt = _condition.Recurrence.StartTime.Value.ToString("hh:mm:ss tt");
+            var atText = _condition.Recurrence.StartTime.Value.ToString("hh:mm:ss tt");
             // Example: "09:00:00 AM, every 2 MONTHS, on DAY 15".
-            return string.Format("{0}, {1}, on DAY {2}", tmpAt, tmpEvery, _condition.Recurrence.DayOfMonth);
+            return string.Format("{0}, {1}, on DAY {2}", atText, everyText, _condition.Recurrence.DayOfMonth);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Pulse.Gui.Rules.Wizard.Dialogs
         /// <summary>
         /// Builds a new list on every read, so changes to the returned list do not reach the rows.
         /// </summary>
-        public List<PoundCode> CheckedRows
+        public List<PoundCode> CheckedPoundCodes
         {
             get { return GetCheckedPoundCodes(); }
             set { SetCheckedPoundCodes(value); }
@@ -65,10 +65,10 @@ namespace Pulse.Gui.Rules.Wizard.Dialogs
         /// </summary>
         public void OnSelectedRowsChanged(SelectionChangedEventArgs e)
         {
-            foreach (var z in e.AddedItems)
-                _selectedRows.Add(z as PoundCodeViewModel);
-            foreach (var z in e.RemovedItems)
-                _selectedRows.Remove(z as PoundCodeViewModel);
+            foreach (var addedItem in e.AddedItems)
+                _selectedRows.Add(addedItem as PoundCodeViewModel);
+            foreach (var removedItem in e.RemovedItems)
+                _selectedRows.Remove(removedItem as PoundCodeViewModel);
         }
 
         public void CheckAll()
