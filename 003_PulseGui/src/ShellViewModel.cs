@@ -78,9 +78,8 @@ namespace Pulse.Gui {
         }
 
         private string GetApplicationVersion() {
-            var fvi = FileVersionInfo.GetVersionInfo(
-                Assembly.GetExecutingAssembly().Location);
-            return fvi.FileVersion;
+            return FileVersionInfo.GetVersionInfo(
+                Assembly.GetExecutingAssembly().Location).FileVersion;
         }
 
 
@@ -180,7 +179,7 @@ namespace Pulse.Gui {
                 DisplayName = APP_DISPLAY_NAME;
                 DisplayedItemTitle = "";
             } else {
-                DisplayName = "Pulse - " + ActiveItem.DisplayName;
+                DisplayName = APP_DISPLAY_NAME + " - " + ActiveItem.DisplayName;
                 DisplayedItemTitle = ActiveItem.DisplayName;
             }
         }

@@ -91,25 +91,25 @@ namespace Pulse.Gui.Rules {
 
         private string GetConditionsText() {
             // With no conditions the text is just "When "; items are joined with " and ".
-            string messageText = "When ";
-            string sufix = "";
-            foreach (Core.Rules.Conditions.ICondition c in this.Rule.Conditions) {
-                var ruleComponent = RuleComponentFactory.Create(c);
-                messageText += sufix + ruleComponent.GetListableText();
-                sufix = " and ";
+            string conditionsText = "When ";
+            string separator = "";
+            foreach (Core.Rules.Conditions.ICondition condition in this.Rule.Conditions) {
+                var ruleComponent = RuleComponentFactory.Create(condition);
+                conditionsText += separator + ruleComponent.GetListableText();
+                separator = " and ";
             }
-            return messageText;
+            return conditionsText;
         }
 
         private string GetActionsText() {
-            string messageText = "";
-            string sufix = "";
-            foreach (Core.Rules.Actions.IAction c in this.Rule.Actions) {
-                var ruleComponent = RuleComponentFactory.Create(c);
-                messageText += sufix + ruleComponent.GetListableText();
-                sufix = " and ";
+            string actionsText = "";
+            string separator = "";
+            foreach (Core.Rules.Actions.IAction action in this.Rule.Actions) {
+                var ruleComponent = RuleComponentFactory.Create(action);
+                actionsText += separator + ruleComponent.GetListableText();
+                separator = " and ";
             }
-            return messageText;
+            return actionsText;
         }
     }
 }

@@ -97,8 +97,7 @@ namespace Pulse.Gui.Rules {
             var dialog = new RuleWizardViewModel(ruleToAdd, this._logger);
             var isOk = this._windowManager.ShowDialog(dialog);
             if (isOk == true) {
-                var ruleToAdd2 = dialog.Rule;
-                this._rules.Add(new RuleViewModel(ruleToAdd2));
+                this._rules.Add(new RuleViewModel(dialog.Rule));
                 this.SaveRules();
             }
         }
@@ -113,9 +112,9 @@ namespace Pulse.Gui.Rules {
         public void EditRule(RuleViewModel rowToEdit) {
             if (rowToEdit == null) { return; }
             // The wizard works on a copy, so cancelling leaves the row's rule untouched.
-            var oldRule = new Rule(rowToEdit.Rule, _logger);
+            var ruleCopy = new Rule(rowToEdit.Rule, _logger);
 
-            var dialog = new RuleWizardViewModel(oldRule, this._logger);
+            var dialog = new RuleWizardViewModel(ruleCopy, this._logger);
             var isOk = this._windowManager.ShowDialog(dialog);
             if (isOk == true) {
                 rowToEdit.Rule = dialog.Rule;
@@ -151,23 +150,23 @@ namespace Pulse.Gui.Rules {
             if (_selectedRows.Count == 0) {
                 return;
             }
-            var sFrontEnd = _selectedRows.Count > 1 ? "s" : "";
-            var isOk = this._windowManager.ShowDialog(new PopUpViewModel("Are you sure you want to delete selected rule" + sFrontEnd + "?", "Delete", PopUpType.YesNo, "/Resources/delete_128x128.png"));
+            var plural = _selectedRows.Count > 1 ? "s" : "";
+            var isOk = this._windowManager.ShowDialog(new PopUpViewModel("Are you sure you want to delete selected rule" + plural + "?", "Delete", PopUpType.YesNo, "/Resources/delete_128x128.png"));
             // Only an explicit No stops here; a null dialog result still deletes.
             if (isOk == false) {
                 return;
             }
-            List<Rule> rulesToReturn = new List<Rule>();
+            List<Rule> deletedRules = new List<Rule>();
             // Walks backwards while removing; rows are taken by index and the rules kept so core
             // can be told after the save.
             for (int i = this._selectedRows.Count - 1; i >= 0; i--) {
-                rulesToReturn.Add(this._selectedRows[i].Rule);
+                deletedRules.Add(this._selectedRows[i].Rule);
                 _rules.Remove(this._selectedRows[i]);
             }
             
             this.SaveRules();
-            foreach (var r in rulesToReturn) {
-                this._coreManager.HandleDeletedRule(r);
+            foreach (var deletedRule in deletedRules) {
+                this._coreManager.HandleDeletedRule(deletedRule);
             }
         }
     }

@@ -93,7 +93,7 @@ namespace Pulse.Gui.Rules.Wizard
             // an existing rule does not add its parts again.
             var viewModel = new SelectableConditionViewModel(condition)
             {
-                IsSelected = Rule.Conditions.Any(a => a.Type == condition.Type)
+                IsSelected = Rule.Conditions.Any(c => c.Type == condition.Type)
             };
             // Each part is matched by type, so ticking a type that is already present relies on
             // AddCondition's handling of duplicates.
