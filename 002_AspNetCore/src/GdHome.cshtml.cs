@@ -104,7 +104,7 @@ namespace AspNetCore
                          // The Type string, not the runtime class, picks this branch, so any
                          // printer reporting "GROUP_PRINTER" must be a GroupPrinter; otherwise the
                          // as-cast gives null and reading Printers throws.
-                         foreach (var gPrinter in (printer as GroupPrinter).Printers)
+                         foreach (var groupedPrinter in (printer as GroupPrinter).Printers)
                         {
 
 #line default
@@ -116,7 +116,7 @@ namespace AspNetCore
 #line 27 "C:\Users\devuser\code\buildtools\Content\Views\Home\GdHome.cshtml"
                            // Members are listed one level deep; a member that is itself a group
                            // gets no sublist of its own.
-                           Write(gPrinter.DisplayName);
+                           Write(groupedPrinter.DisplayName);
 
 #line default
 #line hidden
@@ -126,7 +126,7 @@ namespace AspNetCore
             EndContext();
             BeginContext(790, 17, false);
 #line 27 "C:\Users\devuser\code\buildtools\Content\Views\Home\GdHome.cshtml"
-                                                     Write(gPrinter.Type);
+                                                     Write(groupedPrinter.Type);
 
 #line default
 #line hidden

@@ -66,8 +66,7 @@ namespace FormService.Services
             try
             {
                 var boundary = contentType?.Split(' ')?.FirstOrDefault(entry => entry.StartsWith("boundary="))?.Substring("boundary=".Length);
-                var lengthBoundary = HeaderUtilities.RemoveQuotes(boundary);
-                return lengthBoundary.ToString();
+                return HeaderUtilities.RemoveQuotes(boundary).ToString();
             }
             catch (Exception ex)
             {

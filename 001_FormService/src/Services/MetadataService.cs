@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.IO;
-using System.Linq;
 using System.Collections.Generic;
 using FormService.Models;
 using NLog;
@@ -43,7 +42,7 @@ namespace FormService.Services
 
         private static void ParseMetadata(string fileContent, out List<int> gdPrinterIds, out string fileName)
         {
-            var metadata = fileContent.Split(',').ToArray();
+            var metadata = fileContent.Split(',');
 
             string base64GdPrinterIds = null;
             string base64Filename = null;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Xml.Linq;
+using FormService.Models;
 using NLog;
 
 namespace FormService.Services
@@ -18,11 +19,11 @@ namespace FormService.Services
             _fileService = fileService;
         }
 
-        public List<Models.Printer> GetPrinters()
+        public List<Printer> GetPrinters()
         {
             _logger.Info("Getting a list of GD printers...");
 
-            var printers = new List<Models.Printer>();
+            var printers = new List<Printer>();
 
             if (!_fileService.FileExists(CP_CONFIG_XML_PATH))
             {
@@ -49,7 +50,7 @@ namespace FormService.Services
             }
         }
 
-        private void LoadPrinters(XDocument xmlDocument, List<Models.Printer> printers)
+        private void LoadPrinters(XDocument xmlDocument, List<Printer> printers)
         {
             var printersElement = xmlDocument.Element("cp_config").Element("printer_cfg").Elements("printer");
             foreach (var printerElement in printersElement)
@@ -62,7 +63,7 @@ namespace FormService.Services
             }
         }
 
-        private void LoadGroupPrinters(XDocument xmlDocument, List<Models.Printer> printers)
+        private void LoadGroupPrinters(XDocument xmlDocument, List<Printer> printers)
         {
             var groupsElement = xmlDocument.Element("cp_config").Element("printer_cfg").Elements("group");
             foreach (var groupElement in groupsElement)
@@ -75,12 +76,12 @@ namespace FormService.Services
             }
         }
 
-        private void RemoveGroupOnlyPrinters(List<Models.Printer> printers)
+        private void RemoveGroupOnlyPrinters(List<Printer> printers)
         {
             printers.RemoveAll(p => p.Position == -1);
         }
 
-        private Models.GroupPrinter ElementToGroupPrinter(XElement groupElement, List<Models.Printer> printers)
+        private GroupPrinter ElementToGroupPrinter(XElement groupElement, List<Printer> printers)
         {
             var printer = ElementToPrinter(groupElement);
             if (printer == null)
@@ -88,7 +89,7 @@ namespace FormService.Services
                 return null;
             }
 
-            Models.GroupPrinter groupPrinter = new Models.GroupPrinter
+            GroupPrinter groupPrinter = new GroupPrinter
             {
                 Id = printer.Id,
                 Type = printer.Type,
@@ -115,20 +116,19 @@ namespace FormService.Services
             return groupPrinter;
         }
 
-        private Models.Printer ElementToPrinter(XElement printerElement)
+        private Printer ElementToPrinter(XElement printerElement)
         {
             string id = printerElement.Element("id")?.Value;
             string displayName = printerElement.Element("label")?.Value ?? "";
             string type = printerElement.Element("type")?.Value;
-            var position = 0;
-            int.TryParse(printerElement.Element("pos")?.Value, out position);
+            int.TryParse(printerElement.Element("pos")?.Value, out var position);
 
             if (string.IsNullOrEmpty(id) || !IsValidFormPrinter(type))
             {
                 return null;
             }
 
-            return new Models.Printer() { Id = id, DisplayName = displayName, Type = type, Position = position };
+            return new Printer() { Id = id, DisplayName = displayName, Type = type, Position = position };
         }
 
         private bool IsValidFormPrinter(string type)
